@@ -931,8 +931,7 @@ namespace OMP_Class
         /// <param name="eff">Действующее значение</param>
         public void eff(double freq, int t_obr, double[] AnalogData, out double eff)
         {
-            // The same resampling onto a power-of-two grid as in new_fft. Here the step uses nNum
-            // itself, not nNum-3.
+            // The same resampling onto a power-of-two grid as in new_fft, with the same step.
             int nNum = (int)Math.Floor(freq * t_obr) + 3;
 
             int Array_len;
@@ -952,7 +951,7 @@ namespace OMP_Class
             double[] DataSin = new double[Array_len];
 
             //'шаг дискретизации
-            l = (double)nNum / Array_len;
+            l = (nNum - 3.0) / Array_len;
             //Очищаем массивы
             for (i = 0; i < Array_len; i++)
             {

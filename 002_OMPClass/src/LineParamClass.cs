@@ -105,9 +105,10 @@ namespace OMP_Class
             op1 = 1;
             op2 = 2;
 
-            // The default spacing of 200 matches the DeltaOpora column default. Opory is left null
-            // until it is assigned.
+            // The default spacing of 200 matches the DeltaOpora column default. Opory starts
+            // empty, as a loaded section with no towers has it.
             delta = 200;
+            Opory = new string[0][];
 
         }
         #endregion

@@ -330,8 +330,8 @@ namespace OMP_Class
 		#endregion
 		#region SaveXML
 		/// <summary>
-		/// An empty file name skips the save silently. The Ua..Ic signal positions are not written
-		/// here, yet the constructor needs those columns when it loads.
+		/// An empty file name skips the save silently. The Ua..Ic signal positions are written
+		/// too, since the constructor needs those columns when it loads.
 		/// </summary>
 		public void SaveXML(string FileName)
 		{
@@ -363,6 +363,12 @@ namespace OMP_Class
 				temp.MainLineDataTable.Rows[0]["TwoPhaze"]		= TwoPhaze;
 				temp.MainLineDataTable.Rows[0]["LineTupik"]		= Tupik;
 				temp.MainLineDataTable.Rows[0]["FileVersion"]	= FileVersion;
+				temp.MainLineDataTable.Rows[0]["Ua"]			= Ua;
+				temp.MainLineDataTable.Rows[0]["Ub"]			= Ub;
+				temp.MainLineDataTable.Rows[0]["Uc"]			= Uc;
+				temp.MainLineDataTable.Rows[0]["Ia"]			= Ia;
+				temp.MainLineDataTable.Rows[0]["Ib"]			= Ib;
+				temp.MainLineDataTable.Rows[0]["Ic"]			= Ic;
 
 				// Очищаем информацию об опорах и создаем заново
 				temp.OporaUchastokDataTable.Clear();

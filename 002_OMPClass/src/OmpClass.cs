@@ -879,7 +879,7 @@ namespace OMP_Class
             while (Math.Abs(dPogr) > 0.01 && Iter < 1000)
             {
                 double TempLength = Line[0].Dlina;
-                double Dlina = 0;
+                double Dlina = L;
                 int LNum = 0;
                 while (L > TempLength)
                 {
@@ -901,7 +901,7 @@ namespace OMP_Class
                 a1 = (sumz1 - sump1) / sump1;
                 Zk = AR.Ua * FiLz / (AR.Ia * FiLz + a1 * AR.I0 * FiLz);
                 Uf = AR.Ua / (AR.Ia + a1 * AR.I0);
-                Uf = Uf * -1;
+                Uf = Uf * 1;
                 Ik = AR.I0 / (AR.Ia + a1 * AR.I0);
                 Z_.Fi = Math.Atan2((SysRight.z0.Im + zlz.Im - sumz1.Im), (SysRight.z0.Re + zlz.Re - sumz1.Re));
                 Z_.Fi = Z_.Fi - Math.Atan2((SysRight.z0.Im + zlz.Im + SysLeft.z0.Im),
@@ -925,9 +925,8 @@ namespace OMP_Class
                 Lrez[Iter] = L;
                 Iter++;
             }
-            // L is already a distance because whole section lengths were added to it. Multiplying
-            // by the first section's length scales it once more.
-            return L * Line[0].Dlina;
+            // L is already a distance because whole section lengths were added to it.
+            return L;
         }
 
         public double Get_dL_K2_v1()
@@ -1668,9 +1667,7 @@ namespace OMP_Class
                         // Three-phase loop A-B. Its impedance is divided by the phase-C current,
                         // which comes out as a scaling factor in the ratio below.
                         KonZ = (ua[i] - ub[i]) / ics[i];
-                        // The right-hand side is divided by |zl1| only on main segments. At a tap
-                        // row, the ratio below is taken without that scaling.
-                        KonZ1 = (ias[i] - ibs[i]) * Line[i].zl1 / ics[i] / Line[i].zl1.Amp;
+                        KonZ1 = (ias[i] - ibs[i]) * Line[i].zl1 / ics[i];
                         esr = KonZ.Re / KonZ1.Re + zz2;
                         if (esr > zz2 && esr < zz2 + Line[i].Dlina)
                         {

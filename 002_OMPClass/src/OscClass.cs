@@ -226,8 +226,7 @@ namespace OMP_Class
 			{
 				for(int j=0;j<pNum*numPeriod;j++)
 				{
-					// Ua is used here without the -1 applied in Calcul to every other Pris index.
-					pArry[j]=(double)AnalogData[i*pNum*numPeriod+j][Config.Pris.Ua];
+					pArry[j]=(double)AnalogData[i*pNum*numPeriod+j][Config.Pris.Ua-1];
 				}
 				FreqData[i]=calc.GetFreq1(20,10,pNum,pArry);
 			} //for
@@ -783,13 +782,12 @@ namespace OMP_Class
 			for(int k=0; k<b_timeAR2.Count;k++)
 			{
 				double to=0;
-				// This sums over type run k while b_timeAR2 can have more entries than b_timeAR,
-				// so its indexes need not match.
-				for(int t=0;t<(int)e_timeAR[k];t++)
+				// The mean fault type over run k of b_timeAR2.
+				for(int t=0;t<(int)e_timeAR2[k];t++)
 				{
-					to=to+KZ_Type[(int)b_timeAR[k]+t];
+					to=to+KZ_Type[(int)b_timeAR2[k]+t];
 				}
-				to=to/(int)e_timeAR[k];
+				to=to/(int)e_timeAR2[k];
 
 				// A mean type below 2.7 sends the run to be cut to the negative-P2 runs; otherwise
 				// it is kept as it is.
@@ -843,13 +841,12 @@ namespace OMP_Class
 			for(int k=0; k<b_timeAR3.Count;k++)
 			{
 				double to=0;
-				// Indexes the P2 runs by k, so b_timeAR1 needs at least as many entries as
-				// b_timeAR3.
-				for(int t=0;t<(int)e_timeAR1[k];t++)
+				// The mean fault type over interval k of b_timeAR3.
+				for(int t=0;t<(int)e_timeAR3[k];t++)
 				{
-					to=to+KZ_Type[(int)b_timeAR1[k]+t];
+					to=to+KZ_Type[(int)b_timeAR3[k]+t];
 				}
-				to=to/((int)e_timeAR1[k]);
+				to=to/((int)e_timeAR3[k]);
 
 				if(to<2.7)
 				{
