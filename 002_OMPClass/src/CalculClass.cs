@@ -291,9 +291,9 @@ namespace OMP_Class
             }
             else
             {
-                // Both agree, or both are -1. In the -1 case the preliminary iKZ_Type from the
-                // voltage stage is replaced by -1.
-                if (fKZ_Type2 == fKZ_Type1)
+                // Both agree on a type. When both are -1 the preliminary iKZ_Type is kept, so no
+                // current step still gives 4.
+                if (fKZ_Type2 == fKZ_Type1 & fKZ_Type2 != -1)
                 {
                     //результат совпал
                     iKZ_Type = fKZ_Type2;

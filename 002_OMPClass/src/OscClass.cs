@@ -831,8 +831,8 @@ namespace OMP_Class
 				}
 				else
 				{
-					b_timeAR3.Add((int)b_timeAR[k]);
-					e_timeAR3.Add((int)e_timeAR[k]);
+					b_timeAR3.Add((int)b_timeAR2[k]);
+					e_timeAR3.Add((int)e_timeAR2[k]);
 				}
 			}
 
