@@ -65,10 +65,9 @@ namespace Tests
         [Fact]
         public void EvolvingFaultGivesAnIntervalForEachStage()
         {
-            double[] k1 = { 14853.3, -170.81, 56254.2, -3.30, 7484.9, -173.42, 734.5, -72.28, 787.2, -54.92, 734.0, -72.11 };
             // phase A to earth, from sample 520 phase B, then three phases at 15 km
-            var a = Osc.Samples(0, Osc.Load, k1, k1, K3, Osc.Open);
-            var b = Osc.Samples(1, Osc.Load, k1, k1, K3, Osc.Open);
+            var a = Osc.Samples(0, Osc.Load, Osc.K1, Osc.K1, K3, Osc.Open);
+            var b = Osc.Samples(1, Osc.Load, Osc.K1, Osc.K1, K3, Osc.Open);
             var rows = a.GetRange(0, 520);
             rows.AddRange(b.GetRange(520, b.Count - 520));
             var found = Osc.Locate(Osc.LineXml, Osc.Comtrade(Osc.TempDir(), rows));

@@ -19,6 +19,8 @@ namespace Tests
         public static readonly double[] Load = { 0, 0, 63641.2, -2.14, 0, 0, 0, 0, 233.4, 13.43, 0, 0 };
         public static readonly double[] TapLoad = { 0, 0, 63090.2, -2.72, 0, 0, 0, 0, 297.4, 2.02, 0, 0 };
         public static readonly double[] Open = { 0, 0, 63508.5, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+        /// <summary>mkosc.py 1 20 --rf 2: phase A to earth at 20 km through 2 ohm.</summary>
+        public static readonly double[] K1 = { 14853.3, -170.81, 56254.2, -3.30, 7484.9, -173.42, 734.5, -72.28, 787.2, -54.92, 734.0, -72.11 };
 
         static string FindRoot()
         {

@@ -9,7 +9,6 @@ namespace Tests
     public class RecordingTests
     {
         static readonly string Data = Path.Combine(Osc.Root, "examples", "data");
-        static readonly double[] K1 = { 14853.3, -170.81, 56254.2, -3.30, 7484.9, -173.42, 734.5, -72.28, 787.2, -54.92, 734.0, -72.11 };
 
         [Fact]
         public void ComtradeIsRead()
@@ -81,7 +80,7 @@ namespace Tests
         {
             MainLineClass line = new MainLineClass(Osc.LineXml);
             // a failed reclose: two intervals
-            OscClass osc = Osc.Analyse(Osc.Comtrade(Osc.TempDir(), Osc.Samples(0, Osc.Load, K1, Osc.Open, K1, Osc.Open)), line);
+            OscClass osc = Osc.Analyse(Osc.Comtrade(Osc.TempDir(), Osc.Samples(0, Osc.Load, Osc.K1, Osc.Open, Osc.K1, Osc.Open)), line);
             Assert.Equal(new object[] { 18, 34 }, osc.ARb.ToArray());
             Assert.Equal(new object[] { 26, 42 }, osc.ARe.ToArray());
             // the recorder pair: its one window
@@ -89,7 +88,7 @@ namespace Tests
             Assert.Equal(new object[] { 0 }, osc.ARb.ToArray());
             Assert.Equal(new object[] { 1 }, osc.ARe.ToArray());
             // a phase B fault: Get_AR puts phase B first
-            osc = Osc.Analyse(Osc.Comtrade(Osc.TempDir(), Osc.Samples(1, Osc.Load, K1, Osc.Open)), line);
+            osc = Osc.Analyse(Osc.Comtrade(Osc.TempDir(), Osc.Samples(1, Osc.Load, Osc.K1, Osc.Open)), line);
             Assert.Single(osc.ARb);
             Assert.Equal(1, osc.KZ_Phaze[21]);
             RegimClass reg = osc.Get_AR(21);
