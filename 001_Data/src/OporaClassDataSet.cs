@@ -31,9 +31,7 @@ namespace Data
             OporaDataTable.Columns.Add(dcObTypeId);
 
             DataColumn dcName = new DataColumn("Name", System.Type.GetType("System.String"), "", System.Data.MappingType.Attribute);
-            // This sets the Type column's default again, so Name gets no default and new rows hold
-            // DBNull there.
-            dcObTypeId.DefaultValue = 0;
+            dcName.DefaultValue = 0;
             OporaDataTable.Columns.Add(dcName);
             DataColumn dcU = new DataColumn("U", System.Type.GetType("System.Int32"), "", System.Data.MappingType.Attribute);
             dcU.DefaultValue = 0;
