@@ -34,6 +34,13 @@ namespace Tests
             Assert.Equal(1e6, tap.zng0.Im);
             Assert.Empty(tap.Opory);
             Assert.Equal(new[] { "13", "0,5" }, end.Opory[1]);
+            // the relations: the line holds its sections, each section its own towers
+            LineDataSet rows = new LineDataSet();
+            rows.MainLineDataTable.ReadXml(file);
+            Assert.Equal(3, rows.MainLineDataTable.Rows[0].GetChildRows("MainLineDataTable").Length);
+            Assert.Equal(2, rows.LineUchastokDataTable.Rows[2].GetChildRows("LineUchastokDataTable").Length);
+            rows.LineUchastokDataTable.Rows[0].Delete();
+            Assert.Equal(2, rows.OporaUchastokDataTable.Select().Length);
 
             OmpClass omp = new OmpClass(file, null, false);
             Assert.Equal(new[] { 20.0, 10, 30 }, System.Array.ConvertAll(omp.Line, l => l.Dlina));

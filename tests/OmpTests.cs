@@ -26,6 +26,9 @@ namespace Tests
             Assert.Equal(calcul, omp.Get_dL_K1_v1(), 1);
             Assert.Equal(calcul, omp.Get_dL_K1_v1_with_uch(), 1);
             Assert.Equal(calcul, omp.Get_dL_K1_v2(), 1);
+            // a fault past the line's described end: the estimate goes on in the last section
+            omp.Line[0].Dlina = 15;
+            Assert.Equal(20, omp.Get_dL_K1_v2(), 0);
         }
 
         [Fact]

@@ -38,21 +38,29 @@ namespace Tests
         /// </summary>
         public static string TapLine(string dir)
         {
+            return Sections(dir, 20, 0, 10, 2, 30, 0);
+        }
+
+        /// <summary>The sample line's data in sections of the given km and LineType, saved into dir.</summary>
+        public static string Sections(string dir, params double[] kmAndType)
+        {
             MainLineClass line = new MainLineClass(LineXml);
             LineParamClass main = (LineParamClass)line.Lines[0];
             line.Lines.Clear();
-            foreach (double km in new double[] { 20, 10, 30 })
+            for (int k = 0; k < kmAndType.Length; k += 2)
             {
                 LineParamClass s = new LineParamClass();
-                s.Dlina = km;
+                s.Dlina = kmAndType[k];
+                s.LineType = (int)kmAndType[k + 1];
                 s.zl1 = main.zl1;
                 s.zl0 = main.zl0;
+                if (s.LineType == 2)
+                {
+                    s.zng1 = new Complex(400, 200, true);
+                    s.zng0 = new Complex(1e6, 1e6, true);
+                }
                 line.Lines.Add(s);
             }
-            LineParamClass tap = (LineParamClass)line.Lines[1];
-            tap.LineType = 2;
-            tap.zng1 = new Complex(400, 200, true);
-            tap.zng0 = new Complex(1e6, 1e6, true);
             string file = Path.Combine(dir, "tap.xml");
             line.SaveXML(file);
             return file;

@@ -576,9 +576,9 @@ namespace OMP_Class
                 fx[j2, 1] = (f1 * f1 + f2 * f2);
                 j2 = j2 + 1;
             }
-            // The search starts at index 2, so trial 0 is never picked and trial 1 is only the
-            // comparison baseline. If nothing beats trial 1, max stays 0.
-            int max = 0;
+            // The search starts at index 2, so trial 0 is never picked and trial 1 is the
+            // comparison baseline. If nothing beats trial 1, max stays 1.
+            int max = 1;
             double min = fx[1, 1];
             for (int i = 2; i < 10; i++)
             {

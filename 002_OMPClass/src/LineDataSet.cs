@@ -314,6 +314,11 @@ namespace OMP_Class
             Visual.DefaultValue = 1;
             LineUchastokDataTable.Columns.Add(Visual);
 
+            // The owning line's Id. A file holds one line, whose Id is 1.
+            DataColumn LineID = new DataColumn("LineID", typeof(System.Int32), null, MappingType.Attribute);
+            LineID.DefaultValue = 1;
+            LineUchastokDataTable.Columns.Add(LineID);
+
             Tables.Add(LineUchastokDataTable);
 
             // Constraint checking is switched off before the relations are added. Each relation
@@ -322,9 +327,9 @@ namespace OMP_Class
             EnforceConstraints = false;
 
             //int - MainId
-            //int - Uchastok_Id
+            //int - LineID
             DataRelation parentChild = Relations.Add("MainLineDataTable", MainLineDataTable.Columns["Id"],
-                                    LineUchastokDataTable.Columns["Uchastok_Id"]);
+                                    LineUchastokDataTable.Columns["LineID"]);
            
            
             //3. Таблица с опорами участка
@@ -353,9 +358,8 @@ namespace OMP_Class
             Dlina1.DefaultValue = 0.0;
             OporaUchastokDataTable.Columns.Add(Dlina1);
 
-            // UchID holds the owning section's number as a plain column, with no relation or
-            // constraint behind it. The default of 0 matches no section, because section ids start
-            // at 1.
+            // UchID holds the owning section's number; the relation below links it to Uchastok_Id.
+            // The default of 0 matches no section, because section ids start at 1.
             DataColumn UchID = new DataColumn("UchID", typeof(System.Int32), null, MappingType.Attribute);
             UchID.DefaultValue = 0;
             OporaUchastokDataTable.Columns.Add(UchID);
@@ -368,10 +372,10 @@ namespace OMP_Class
 
             //Здесь идет связь - опоры участка - опоры линии
             //int - Uchastok_Id
-            //int - OporaUchastok_ID
+            //int - UchID
 
             parentChild = Relations.Add("LineUchastokDataTable", LineUchastokDataTable.Columns["Uchastok_Id"],
-                                    OporaUchastokDataTable.Columns["OporaUchastok_Id"]);
+                                    OporaUchastokDataTable.Columns["UchID"]);
 
         #endregion
 

@@ -562,8 +562,9 @@ namespace OMP_Class
             double[] FiRazn = new double[1000];
             double[] FiRez = new double[1000];
             double LineLength = 0;
-            // Only main-line rows (type 0) make up the total impedance and the total length. Taps
-            // and mutual-coupling sections are left out, so Dl divides just the main line.
+            // Main-line rows (type 0) and mutual-coupling sections (type 1), which are stretches of
+            // the main line, make up the total impedance and the total length. Taps are left out,
+            // so Dl divides just the main line.
             for (int i = 0; i < Line.Length; i++)
             {
                 switch (Line[i].LineType)
@@ -574,7 +575,7 @@ namespace OMP_Class
                         LineLength += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        goto case 0;
                     case 2:
                         break;
                 }
@@ -671,7 +672,8 @@ namespace OMP_Class
                         zz2 += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        // A mutual-coupling section is a stretch of the main line.
+                        goto case 0;
                     case 2:
                         // A tap draws current into its load. Each sequence current is the node
                         // voltage divided by the tap's load impedance plus the tap's own line
@@ -755,7 +757,7 @@ namespace OMP_Class
                             sump1 += Line[j].zl1 * Line[j].Dlina;
                             break;
                         case 1:
-                            break;
+                            goto case 0;
                         case 2:
                             break;
                     }
@@ -881,7 +883,8 @@ namespace OMP_Class
                 double TempLength = Line[0].Dlina;
                 double Dlina = L;
                 int LNum = 0;
-                while (L > TempLength)
+                // An estimate past the end of the line stays in the last section.
+                while (L > TempLength && LNum < Line.Length - 1)
                 {
                     LNum++;
                     Dlina = L - TempLength;
@@ -1035,7 +1038,7 @@ namespace OMP_Class
                         LineLength += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        goto case 0;
                     case 2:
                         break;
                 }
@@ -1134,7 +1137,8 @@ namespace OMP_Class
                         zz2 += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        // A mutual-coupling section is a stretch of the main line.
+                        goto case 0;
                     case 2:
                         bit = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
                         bit1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
@@ -1214,7 +1218,7 @@ namespace OMP_Class
                             sump1 += Line[j].zl1 * Line[j].Dlina;
                             break;
                         case 1:
-                            break;
+                            goto case 0;
                         case 2:
                             break;
                     }
@@ -1307,7 +1311,7 @@ namespace OMP_Class
                         zlzOst -= Line[i].zl0 * Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        goto case 0;
                     case 2:
                         Lstart = Lend;
                         LendOtv = Lstart + Line[i].Dlina;
@@ -1325,7 +1329,7 @@ namespace OMP_Class
                             double[] FiOtvUch = new double[(int)Math.Floor(Line[i].Dlina / Dl)];
                             for (int k = 0; k < (int)Math.Floor(Line[i].Dlina / Dl); k++)
                             {
-                                sumOtv += Line[i].zl1 * k * Dl;
+                                sumOtv = Line[i].zl1 * k * Dl;
                                 ComplexClass.Complex Z_sist2 = GetZ_sist2();
                                 ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
                                 ComplexClass.Complex Tochka_D_3_R_se = AR.I2 * FiL / (AR.Ib - AR.Ic);
@@ -1337,26 +1341,26 @@ namespace OMP_Class
                                 ComplexClass.Complex ibOtv = ia0[i + 1] + aa * aa * ia1[i + 1] + aa * ia2[i + 1];
                                 ComplexClass.Complex icOtv = ia0[i + 1] + aa * ia1[i + 1] + aa * aa * ia2[i + 1];
                                 Uf = (ubs[i] - ucs[i]) / (ibOtv - icOtv);
-                                // This overwrites the running sum built at the top of the loop.
-                                // The phase uses only k * Dl along this tap.
+                                // The phase too uses only k * Dl along this tap.
                                 sumOtv = Line[i].zl1 * Dl * k;
                                 ComplexClass.Complex ItegocAZ2 = Uf - sumOtv;
                                 FiOtvUch[k] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
                             }
                             GetFi(ref FiOtvUch);
+                            // The sample index on the tap of the first sign change, or -1 if there
+                            // is none. LSum keeps the main-line result for the later taps.
+                            int kOtv = -1;
                             for (int k = 1; k < FiOtvUch.Length; k++)
                             {
                                 if (Math.Sign(FiOtvUch[k]) != Math.Sign(FiOtvUch[k - 1]))
                                 {
-                                    // LSum is reused here as a sample index on the tap. If no sign
-                                    // change is found, it keeps its earlier value. Later taps see
-                                    // the changed LSum in the range test above.
-                                    LSum = k; break;
+                                    kOtv = k; break;
                                 }
                             }
                             // The tap result is measured from the start of the main line: the
-                            // junction position plus the distance along the tap.
-                            RezArray.Add(Lstart + Dl * LSum);
+                            // junction position plus the distance along the tap. A tap with no
+                            // sign change gets -1.
+                            RezArray.Add(kOtv != -1 ? Lstart + Dl * kOtv : -1d);
                         }
                         else
                         {
@@ -1390,7 +1394,7 @@ namespace OMP_Class
                         LineLength += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        goto case 0;
                     case 2:
                         break;
                 }
@@ -1465,7 +1469,8 @@ namespace OMP_Class
                         ics[i + 1] = ia0[i + 1] + aa * ia1[i + 1] + aa * aa * ia2[i + 1];
                         break;
                     case 1:
-                        break;
+                        // A mutual-coupling section is a stretch of the main line.
+                        goto case 0;
                     case 2:
                         // There is no half-current test here, so every tap draws current into its
                         // load.
@@ -1528,7 +1533,7 @@ namespace OMP_Class
                             sump1 += Line[j].zl1 * Line[j].Dlina;
                             break;
                         case 1:
-                            break;
+                            goto case 0;
                         case 2:
                             break;
                     }
@@ -1600,7 +1605,7 @@ namespace OMP_Class
                         LineLength += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        goto case 0;
                     case 2:
                         break;
                 }
@@ -1681,7 +1686,8 @@ namespace OMP_Class
                         zz2 += Line[i].Dlina;
                         break;
                     case 1:
-                        break;
+                        // A mutual-coupling section is a stretch of the main line.
+                        goto case 0;
                     case 2:
                         bit = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
                         bit1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);

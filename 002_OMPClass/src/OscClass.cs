@@ -151,6 +151,7 @@ namespace OMP_Class
 						AnalogData[i][j]=(int)br.ReadInt16();
 					}
 				}
+				br.Close();
 				
 				this.LogUpdate("Осциллограмма загружена");
 			}
@@ -179,6 +180,7 @@ namespace OMP_Class
 						AnalogData[i][j]=Convert.ToInt32(ReadParam(line,j+2));
 					}
 				}
+				sr.Close();
 
 			}
 		}

@@ -115,6 +115,7 @@ namespace OMP_Class
             {
                 sc.Add(s);
             }
+            sr.Close();
 
             // Takes line 1 from offset 8 and drops its last two characters as well.
             LineFileName = sc[1].Substring(8,sc[1].Length-10);
@@ -209,9 +210,9 @@ namespace OMP_Class
                         else
                         {
                             // A bare name on the last line has no following line, so the search
-                            // moves on.
+                            // moves on. An empty next line gives an empty value.
                             if (i + 1 >= sc.Count) continue;
-                            string s = sc[i + 1][0].ToString();
+                            string s = sc[i + 1].Length > 0 ? sc[i + 1][0].ToString() : "";
                             if (s != ";")
                             {
                                 res = sc[i + 1];
@@ -239,6 +240,7 @@ namespace OMP_Class
             {
                 sc.Add(s);
             }
+            sr.Close();
 
             string ss = GetParamLine(sc,"FileSRC=");
             // The FileSRC value loses its last two characters; a value shorter than two throws.
@@ -342,6 +344,7 @@ namespace OMP_Class
             {
                 sc.Add(s);
             }
+            sr.Close();
             // The caption must be read first, because AnalogNum and DiscretNum decide which lines
             // hold the rate and the times, and how many channel lines follow.
             ReadCaptionFromComtrade();
