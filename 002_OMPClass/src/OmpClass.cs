@@ -1341,8 +1341,6 @@ namespace OMP_Class
                                 ComplexClass.Complex ibOtv = ia0[i + 1] + aa * aa * ia1[i + 1] + aa * ia2[i + 1];
                                 ComplexClass.Complex icOtv = ia0[i + 1] + aa * ia1[i + 1] + aa * aa * ia2[i + 1];
                                 Uf = (ubs[i] - ucs[i]) / (ibOtv - icOtv);
-                                // The phase too uses only k * Dl along this tap.
-                                sumOtv = Line[i].zl1 * Dl * k;
                                 ComplexClass.Complex ItegocAZ2 = Uf - sumOtv;
                                 FiOtvUch[k] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
                             }
