@@ -904,7 +904,6 @@ namespace OMP_Class
                 a1 = (sumz1 - sump1) / sump1;
                 Zk = AR.Ua * FiLz / (AR.Ia * FiLz + a1 * AR.I0 * FiLz);
                 Uf = AR.Ua / (AR.Ia + a1 * AR.I0);
-                Uf = Uf * 1;
                 Ik = AR.I0 / (AR.Ia + a1 * AR.I0);
                 Z_.Fi = Math.Atan2((SysRight.z0.Im + zlz.Im - sumz1.Im), (SysRight.z0.Re + zlz.Re - sumz1.Re));
                 Z_.Fi = Z_.Fi - Math.Atan2((SysRight.z0.Im + zlz.Im + SysLeft.z0.Im),
