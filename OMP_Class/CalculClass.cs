@@ -556,7 +556,7 @@ namespace OMP_Class
             for (int i2 = 0; i2 < d; i2++)
             {
                 // The input is decimated and windowed in a single step.
-                Udis[i2] = (double)AnalogData[i2 * Numbercounts] * Hn[i2];
+                Udis[i2] = AnalogData[i2 * Numbercounts] * Hn[i2];
             }
             //прямой ряд Фурье
             //f(t)=Sum(a(k)*cos(k*w1*t+Psi(k)),0,N)
@@ -752,14 +752,14 @@ namespace OMP_Class
                 //            4096, Exptg(Exp(----------))
                 //                           4096  2
 
-                i = (int)Math.Ceiling(Math.Exp((float)k * 0.6931471));
+                i = (int)Math.Ceiling(Math.Exp(k * 0.6931471));
                 // exp(k*0.6931471) is close to 2^k, and the ceiling gives 2^k. j=2^(k-1), so the
                 // stage angle is pi/j. For k=3: i=8, j=4, angle pi/4.
-                int j = (int)Math.Ceiling((float)i / 2d);
+                int j = (int)Math.Ceiling(i / 2d);
                 //Синус и Косинус равно 3,14/Длину ДПФ
                 //поворотный множитель  Wk = Cos(2pij/2^k) +  j Sin(2pij/2^k)
-                S[k - 1] = (float)Math.Sin(Math.PI / (float)j);
-                C[k - 1] = (float)Math.Cos(Math.PI / (float)j);
+                S[k - 1] = (float)Math.Sin(Math.PI / j);
+                C[k - 1] = (float)Math.Cos(Math.PI / j);
             }
 
             // These locals are reused later: p holds a sine step and l holds a product inside the

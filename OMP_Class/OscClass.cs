@@ -136,7 +136,7 @@ namespace OMP_Class
 				fs.Seek(28,System.IO.SeekOrigin.Begin);
 				// The sampling rate is the Int16 at offset 28 of the data file header and
 				// overrides whatever the configuration gave.
-				Config.f_scan=(int)br.ReadInt16();
+				Config.f_scan=br.ReadInt16();
 
 				//Данные
 				fs.Seek(32,System.IO.SeekOrigin.Begin);
@@ -148,7 +148,7 @@ namespace OMP_Class
 
 					for(int j=0; j<Config.AnalogNum;j++)
 					{
-						AnalogData[i][j]=(int)br.ReadInt16();
+						AnalogData[i][j]=br.ReadInt16();
 					}
 				}
 				br.Close();
@@ -220,7 +220,7 @@ namespace OMP_Class
 			int numPeriod=10; //число периодов для расчета в точке
 			// One window is numPeriod periods of a 50 Hz signal. At f_scan = 1000 there are 20
 			// points per period and 200 per window, so 5000 lines give 25 windows.
-			int numWindow=(int)Math.Floor((double)Config.n_line/((double)Config.f_scan/50*numPeriod));
+			int numWindow=(int)Math.Floor(Config.n_line/((double)Config.f_scan/50*numPeriod));
 			int pNum=(int)Math.Floor((double)Config.f_scan/50); //точек в периоде
 			double[] pArry=new double[pNum*numPeriod];
 			this.FreqData=new double[numWindow];
@@ -228,7 +228,7 @@ namespace OMP_Class
 			{
 				for(int j=0;j<pNum*numPeriod;j++)
 				{
-					pArry[j]=(double)AnalogData[i*pNum*numPeriod+j][Config.Pris.Ua-1];
+					pArry[j]=AnalogData[i*pNum*numPeriod+j][Config.Pris.Ua-1];
 				}
 				FreqData[i]=calc.GetFreq1(20,10,pNum,pArry);
 			} //for
@@ -254,7 +254,7 @@ namespace OMP_Class
 			{
 				// One window is subtracted because every window reads pNum*cTime+4 samples; the
 				// last full period has no 4 extra samples after it.
-				numWindow=(int)Math.Floor((double)Config.n_line/((double)Config.f_scan/50*cTime))-1; //количество расчетных окон
+				numWindow=(int)Math.Floor(Config.n_line/((double)Config.f_scan/50*cTime))-1; //количество расчетных окон
 			}
 			else
 			{
@@ -327,7 +327,7 @@ namespace OMP_Class
 					{
 						for(int k=0;k<pNum*cTime+4;k++)
 						{
-							pArry[k]=((double)(-(double)AnalogData[timeShift+i*pNum*cTime+k][Config.Pris.Ia-1]*Config.AnalogChannel[Config.Pris.Ia-1].mst)-(double)AnalogData[timeShift+i*pNum*cTime+k][Config.Pris.Ic-1]*Config.AnalogChannel[Config.Pris.Ic-1].mst);
+							pArry[k]=((-(double)AnalogData[timeShift+i*pNum*cTime+k][Config.Pris.Ia-1]*Config.AnalogChannel[Config.Pris.Ia-1].mst)-AnalogData[timeShift+i*pNum*cTime+k][Config.Pris.Ic-1]*Config.AnalogChannel[Config.Pris.Ic-1].mst);
 						}
 					}
 					else
@@ -336,7 +336,7 @@ namespace OMP_Class
 						{
 							// Raw samples are scaled to primary values with the channel factor
 							// mst.
-							pArry[k]=(double)AnalogData[timeShift+i*pNum*cTime+k][j]*Config.AnalogChannel[j].mst;
+							pArry[k]=AnalogData[timeShift+i*pNum*cTime+k][j]*Config.AnalogChannel[j].mst;
 						}
 					}
 					Complex temp=calc.new_fft(20,cTime,pArry,1,1,false,true);
@@ -662,7 +662,7 @@ namespace OMP_Class
 				}
 				b++;
 			} //
-			if((int)e_timeAR1.Count==(int)b_timeAR1.Count-1)
+			if(e_timeAR1.Count==b_timeAR1.Count-1)
 			{
 				e_timeAR1.Add(KZ_Type.Length-(int)b_timeAR1[b_timeAR1.Count-1]);
 			}
@@ -933,12 +933,12 @@ namespace OMP_Class
 					{
 						if((int)b_timeAR3[i]+(int)e_timeAR3[i]<e_unStabl)
 						{
-							b_timeAR4.Add((int)b_unStabl);
+							b_timeAR4.Add(b_unStabl);
 							e_timeAR4.Add((int)b_timeAR3[i]+(int)e_timeAR3[i]-b_unStabl);
 						}
 						else
 						{
-							b_timeAR4.Add((int)b_unStabl);
+							b_timeAR4.Add(b_unStabl);
 							e_timeAR4.Add(e_unStabl-b_unStabl);
 						}
 					}
