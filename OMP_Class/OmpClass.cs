@@ -33,8 +33,8 @@ namespace OMP_Class
 
         private double LineLength = 0d;
         /// <summary>
-        /// Number of sampling steps along the main line. The sweeps size their arrays from it,
-        /// while some methods still use a literal 1000 that must match it.
+        /// Number of sampling steps along the main line. The sweeps take their step and the size
+        /// of their arrays from it.
         /// </summary>
         private int predel = 1000;
         public OmpClass(LineParamClass[] lep, SysParamClass sr, SysParamClass sl, RegimClass Avar, bool lt)
@@ -233,8 +233,8 @@ namespace OMP_Class
         {
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             for (int i = 0; i < Line.Length; i++)
             {
@@ -330,8 +330,8 @@ namespace OMP_Class
 
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             for (int i = 0; i < Line.Length; i++)
             {
@@ -559,8 +559,8 @@ namespace OMP_Class
 
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             // Main-line rows (type 0) and mutual-coupling sections (type 1), which are stretches of
             // the main line, make up the total impedance and the total length. Taps are left out,
@@ -821,14 +821,14 @@ namespace OMP_Class
             }
 
             double Temp22 = 0;
-            // The sweep never writes index 999, so it stays 0 and Math.Sign gives 0 there. When no
-            // earlier crossing exists, the scan stops at 999. In that case the crossing is pushed
+            // The sweep never writes the last index, predel - 1, so it stays 0 and Math.Sign gives 0
+            // there. When no earlier crossing exists, the scan stops there. Then the crossing is pushed
             // past the end using the falling trend, or the location is reported as -1.
-            if (LSum == 999)
+            if (LSum == predel - 1)
             {
                 int Fi01 = GetFi0(FiOtv);
                 if (Fi01 != -1)
-                    LSum = 999 + Fi01;
+                    LSum = predel - 1 + Fi01;
                 else
                     LSum = -1;
             }
@@ -936,8 +936,8 @@ namespace OMP_Class
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex FiL = new ComplexClass.Complex(0, 1, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             for (int i = 0; i < Line.Length; i++)
             {
@@ -952,13 +952,13 @@ namespace OMP_Class
             ComplexClass.Complex Uf = (AR.Ub - AR.Uc) / (AR.Ib - AR.Ic) / -1;
             double LSum = 0;
 
-            double Dl = LineLength / 1000;
+            double Dl = LineLength / predel;
             LSum = 0;
-            double[] arrFi1 = new double[1000];
-            double[] arrFi = new double[1000];
-            double[] arruFr = new double[1000];
-            double[] arruFi = new double[1000];
-            for (int i = 0; i < 999; i++)
+            double[] arrFi1 = new double[predel];
+            double[] arrFi = new double[predel];
+            double[] arruFr = new double[predel];
+            double[] arruFi = new double[predel];
+            for (int i = 0; i < predel - 1; i++)
             {
                 LSum += Dl;
                 double TempLength = Line[0].Dlina;
@@ -1024,8 +1024,8 @@ namespace OMP_Class
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex FiL = new ComplexClass.Complex(0, 1, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             for (int i = 0; i < Line.Length; i++)
             {
@@ -1047,12 +1047,12 @@ namespace OMP_Class
             ComplexClass.Complex Uf = (AR.Ub - AR.Uc) / (AR.Ib - AR.Ic) / -1;
             double LSum = 0;
 
-            double Dl = LineLength / 1000;
+            double Dl = LineLength / predel;
             LSum = 0;
-            double[] arrFi1 = new double[1000];
-            double[] arrFi = new double[1000];
-            double[] arruFr = new double[1000];
-            double[] arruFi = new double[1000];
+            double[] arrFi1 = new double[predel];
+            double[] arrFi = new double[predel];
+            double[] arruFr = new double[predel];
+            double[] arruFi = new double[predel];
             ComplexClass.Complex[] ua = new ComplexClass.Complex[Line.Length + 1];
             ComplexClass.Complex[] ub = new ComplexClass.Complex[Line.Length + 1];
             ComplexClass.Complex[] uc = new ComplexClass.Complex[Line.Length + 1];
@@ -1180,7 +1180,7 @@ namespace OMP_Class
                 }
             }
 
-            for (int i = 0; i < 999; i++)
+            for (int i = 0; i < predel - 1; i++)
             {
                 LSum += Dl;
                 double TempLength = Line[0].Dlina;
@@ -1262,12 +1262,12 @@ namespace OMP_Class
                 }
             }
             // Same end-of-sweep handling as in the single-phase method. An unwritten last sample
-            // of 0 stops the scan at 999, and GetFi0 then extends the result or marks it -1.
-            if (LSum == 999)
+            // of 0 stops the scan at predel - 1, and GetFi0 then extends the result or marks it -1.
+            if (LSum == predel - 1)
             {
                 int Fi01 = GetFi0(FiOtv);
                 if (Fi01 != -1)
-                    LSum = 999 + Fi01;
+                    LSum = predel - 1 + Fi01;
                 else
                     LSum = -1;
             }
@@ -1378,8 +1378,8 @@ namespace OMP_Class
             ComplexClass.Complex zlz = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex zlp = new ComplexClass.Complex(0, 0, true);
             ComplexClass.Complex FiL = new ComplexClass.Complex(0, 1, true);
-            double[] FiRazn = new double[1000];
-            double[] FiRez = new double[1000];
+            double[] FiRazn = new double[predel];
+            double[] FiRez = new double[predel];
             double LineLength = 0;
             for (int i = 0; i < Line.Length; i++)
             {
@@ -1401,12 +1401,12 @@ namespace OMP_Class
             ComplexClass.Complex Uf = (AR.Ub - AR.Uc) / (AR.Ib - AR.Ic)/-1 ;
             double LSum = 0;
 
-            double Dl = LineLength / 1000;
+            double Dl = LineLength / predel;
             LSum = 0;
-            double[] arrFi1 = new double[1000];
-            double[] arrFi = new double[1000];
-            double[] arruFr = new double[1000];
-            double[] arruFi = new double[1000];
+            double[] arrFi1 = new double[predel];
+            double[] arrFi = new double[predel];
+            double[] arruFr = new double[predel];
+            double[] arruFi = new double[predel];
             ComplexClass.Complex[] ua = new ComplexClass.Complex[Line.Length + 1];
             ComplexClass.Complex[] ub = new ComplexClass.Complex[Line.Length + 1];
             ComplexClass.Complex[] uc = new ComplexClass.Complex[Line.Length + 1];
@@ -1494,7 +1494,7 @@ namespace OMP_Class
                     
             }
             
-            for (int i = 0; i < 999; i++)
+            for (int i = 0; i < predel - 1; i++)
             {
                 LSum += Dl;
                 double TempLength = Line[0].Dlina;
