@@ -613,7 +613,7 @@ namespace OMP_Class
             ComplexClass.Complex ZEkv2 = new ComplexClass.Complex(0);
             ComplexClass.Complex ZEkv = new ComplexClass.Complex(0);
             ComplexClass.Complex[] Ducmzn = new ComplexClass.Complex[predel];
-            ComplexClass.Complex bit, bit1, bit2;
+            ComplexClass.Complex iOtv0, iOtv1, iOtv2;
 
             ua[0] = AR.Ua;
             ub[0] = AR.Ua;
@@ -624,7 +624,7 @@ namespace OMP_Class
             ia0[0] = AR.I0;
             ia1[0] = AR.I1;
             ia2[0] = AR.I2;
-            bit = new ComplexClass.Complex(0);
+            iOtv0 = new ComplexClass.Complex(0);
             // Carries voltages and currents section by section from the measuring end. Index i + 1
             // is the state after row i. Main segments subtract the series drop. Taps keep the
             // voltage and reduce the current.
@@ -679,21 +679,21 @@ namespace OMP_Class
                         // voltage divided by the tap's load impedance plus the tap's own line
                         // impedance, with zero sequence using the zero-sequence values. The
                         // currents flowing on down the main line are reduced by that amount.
-                        bit = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
-                        bit1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
-                        bit2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        iOtv0 = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
+                        iOtv1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        iOtv2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
                         // If the positive-sequence current the tap would draw is more than half
                         // the current arriving at the node, the tap is treated as drawing nothing.
                         // The downstream currents then stay equal to the upstream ones.
-                        if (bit1.Amp > 0.5 * ia1[i].Amp)
+                        if (iOtv1.Amp > 0.5 * ia1[i].Amp)
                         {
-                            bit = new ComplexClass.Complex(0);
-                            bit1 = new ComplexClass.Complex(0);
-                            bit2 = new ComplexClass.Complex(0);
+                            iOtv0 = new ComplexClass.Complex(0);
+                            iOtv1 = new ComplexClass.Complex(0);
+                            iOtv2 = new ComplexClass.Complex(0);
                         }
-                        ia0[i + 1] = ia0[i] - bit;
-                        ia1[i + 1] = ia1[i] - bit1;
-                        ia2[i + 1] = ia2[i] - bit2;
+                        ia0[i + 1] = ia0[i] - iOtv0;
+                        ia1[i + 1] = ia1[i] - iOtv1;
+                        ia2[i + 1] = ia2[i] - iOtv2;
                         uc[i + 1] = ia0[i + 1] + ia1[i + 1] + ia2[i + 1];
                         ua0[i + 1] = ua0[i];
                         ua1[i + 1] = ua1[i];
@@ -989,18 +989,18 @@ namespace OMP_Class
 
                 ComplexClass.Complex Ab = (zlp - sump1) / (zlp + SysRight.z1 + SysLeft.z1);
                 ComplexClass.Complex Iab = AR.I2 / Ab / (AR.Ib - AR.Ic);
-                ComplexClass.Complex ItegocAZ2 = Uf - sump1;
-                ComplexClass.Complex Ducmz = ItegocAZ2 / Iab;
+                ComplexClass.Complex Ucmz = Uf - sump1;
+                ComplexClass.Complex Ducmz = Ucmz / Iab;
                 ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
                 // Negative-sequence current over the loop current, turned by 90 degrees through
                 // FiL. Its angle is the reference the loop-voltage angle is compared with.
-                ComplexClass.Complex Tochka_D_3_R_se = AR.I2 * FiL / (AR.Ib - AR.Ic);
+                ComplexClass.Complex Ik = AR.I2 * FiL / (AR.Ib - AR.Ic);
                 Z_.Fi = Math.Atan2((SysRight.z1.Im + zlp.Im - sump1.Im), (SysRight.z1.Re + zlp.Re - sump1.Re));
-                arruFr[i] = ItegocAZ2.Re;
+                arruFr[i] = Ucmz.Re;
                 Z_.Fi = Z_.Fi - Math.Atan2((SysRight.z1.Im + zlp.Im + SysLeft.z1.Im),
                     (SysRight.z1.Re + zlp.Re + SysLeft.z1.Re));
                 arruFi[i] = Ducmz.Fi;
-                arrFi1[i] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
+                arrFi1[i] = (Ik.Fi - Z_.Fi - Ucmz.Fi) * 180 / Math.PI;
             }
 
             for (int i = 1; i < arrFi1.Length; i++)
@@ -1086,9 +1086,9 @@ namespace OMP_Class
             uas[0] = AR.Ua;
             ubs[0] = AR.Ub;
             ucs[0] = AR.Uc;
-            ComplexClass.Complex bit = new ComplexClass.Complex(0);
-            ComplexClass.Complex bit1 = new ComplexClass.Complex(0);
-            ComplexClass.Complex bit2 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv0 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv1 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv2 = new ComplexClass.Complex(0);
             // aa is the 120-degree rotation operator, -0.5 + j0.866. Phase quantities are rebuilt
             // from the sequence ones as B = 0 + aa^2*1 + aa*2 and C = 0 + aa*1 + aa^2*2.
             ComplexClass.Complex aa = new ComplexClass.Complex(-0.5, Math.Sqrt(3) / 2, true);
@@ -1139,18 +1139,18 @@ namespace OMP_Class
                         // A mutual-coupling section is a stretch of the main line.
                         goto case 0;
                     case 2:
-                        bit = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
-                        bit1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
-                        bit2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
-                        if (bit1.Amp > 0.5 * ia1[i].Amp)
+                        iOtv0 = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
+                        iOtv1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        iOtv2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        if (iOtv1.Amp > 0.5 * ia1[i].Amp)
                         {
-                            bit = new ComplexClass.Complex(0);
-                            bit1 = new ComplexClass.Complex(0);
-                            bit2 = new ComplexClass.Complex(0);
+                            iOtv0 = new ComplexClass.Complex(0);
+                            iOtv1 = new ComplexClass.Complex(0);
+                            iOtv2 = new ComplexClass.Complex(0);
                         }
-                        ia0[i + 1] = ia0[i] - bit;
-                        ia1[i + 1] = ia1[i] - bit1;
-                        ia2[i + 1] = ia2[i] - bit2;
+                        ia0[i + 1] = ia0[i] - iOtv0;
+                        ia1[i + 1] = ia1[i] - iOtv1;
+                        ia2[i + 1] = ia2[i] - iOtv2;
                         ua0[i + 1] = ua0[i];
                         ua1[i + 1] = ua1[i];
                         ua2[i + 1] = ua2[i];
@@ -1231,14 +1231,14 @@ namespace OMP_Class
                 Uf = (AR.Ub - AR.Uc) / (AR.Ib - AR.Ic);
 
                 ComplexClass.Complex Z_sist2 = GetZ_sist2();
-                ComplexClass.Complex ItegocAZ2 = Uf - sump1;
+                ComplexClass.Complex Ucmz = Uf - sump1;
                 ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
-                ComplexClass.Complex Tochka_D_3_R_se = AR.I2 * FiL / (AR.Ib - AR.Ic);
+                ComplexClass.Complex Ik = AR.I2 * FiL / (AR.Ib - AR.Ic);
                 Z_.Fi = Math.Atan2((SysRight.z1.Im + zlp.Im - sump1.Im), (SysRight.z1.Re + zlp.Re - sump1.Re));
-                arruFr[i] = ItegocAZ2.Re;
+                arruFr[i] = Ucmz.Re;
                 Z_.Fi = Z_.Fi - Math.Atan2((SysRight.z1.Im + zlp.Im + Z_sist2.Im),
                     (SysRight.z1.Re + zlp.Re + Z_sist2.Re));
-                arrFi1[i] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
+                arrFi1[i] = (Ik.Fi - Z_.Fi - Ucmz.Fi) * 180 / Math.PI;
 
                 // FiOtv uses phase quantities rebuilt from sequence values at the start of the
                 // section, so the tap currents are taken off. The rest of the sweep follows the
@@ -1247,8 +1247,8 @@ namespace OMP_Class
                 sumz1 = Line[(int)TempLength].zl0 * Dlina;
                 sump1 = Line[(int)TempLength].zl1 * Dlina;
 
-                ItegocAZ2 = Uf - sump1;
-                FiOtv[i] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
+                Ucmz = Uf - sump1;
+                FiOtv[i] = (Ik.Fi - Z_.Fi - Ucmz.Fi) * 180 / Math.PI;
             }
 
             // Angles are folded before the sign scan so that values wrapped past ±180 do not count
@@ -1331,7 +1331,7 @@ namespace OMP_Class
                                 sumOtv = Line[i].zl1 * k * Dl;
                                 ComplexClass.Complex Z_sist2 = GetZ_sist2();
                                 ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
-                                ComplexClass.Complex Tochka_D_3_R_se = AR.I2 * FiL / (AR.Ib - AR.Ic);
+                                ComplexClass.Complex Ik = AR.I2 * FiL / (AR.Ib - AR.Ic);
                                 Z_.Fi = Math.Atan2(Line[i].zng1.Im + zOtv.Im - sumOtv.Im, Line[i].zng1.Re + zOtv.Re - sumOtv.Re);
                                 Z_.Fi = Z_.Fi - Math.Atan2(Line[i].zng1.Im + zOtv.Im + Z_sist2.Im, Line[i].zng1.Re + zOtv.Re + Z_sist2.Re);
                                 // Phase B and C currents just past the tap, rebuilt from the
@@ -1340,8 +1340,8 @@ namespace OMP_Class
                                 ComplexClass.Complex ibOtv = ia0[i + 1] + aa * aa * ia1[i + 1] + aa * ia2[i + 1];
                                 ComplexClass.Complex icOtv = ia0[i + 1] + aa * ia1[i + 1] + aa * aa * ia2[i + 1];
                                 Uf = (ubs[i] - ucs[i]) / (ibOtv - icOtv);
-                                ComplexClass.Complex ItegocAZ2 = Uf - sumOtv;
-                                FiOtvUch[k] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
+                                ComplexClass.Complex Ucmz = Uf - sumOtv;
+                                FiOtvUch[k] = (Ik.Fi - Z_.Fi - Ucmz.Fi) * 180 / Math.PI;
                             }
                             GetFi(ref FiOtvUch);
                             // The sample index on the tap of the first sign change, or -1 if there
@@ -1544,21 +1544,21 @@ namespace OMP_Class
                 Uf = (AR.Ub-AR.Uc)/(AR.Ib-AR.Ic);
 
                 ComplexClass.Complex Z_sist2 = GetZ_sist2();
-                ComplexClass.Complex ItegocAZ2 = Uf - sump1;
+                ComplexClass.Complex Ucmz = Uf - sump1;
                 ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
-                ComplexClass.Complex Tochka_D_3_R_se = AR.I2*FiL/(AR.Ib - AR.Ic);
+                ComplexClass.Complex Ik = AR.I2*FiL/(AR.Ib - AR.Ic);
                 Z_.Fi = Math.Atan2((SysRight.z1.Im + zlp.Im - sump1.Im), (SysRight.z1.Re + zlp.Re - sump1.Re));
-                arruFr[i] = ItegocAZ2.Re;
+                arruFr[i] = Ucmz.Re;
                 Z_.Fi = Z_.Fi - Math.Atan2((SysRight.z1.Im + zlp.Im + Z_sist2.Im), 
                     (SysRight.z1.Re + zlp.Re + Z_sist2.Re));
-                arrFi1[i] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi ) * 180 / Math.PI;
+                arrFi1[i] = (Ik.Fi - Z_.Fi - Ucmz.Fi ) * 180 / Math.PI;
 
                 Uf = (ubs[(int)TempLength] - ucs[(int)TempLength])/(ibs[(int)TempLength] - ics[(int)TempLength]);
                 sumz1 = (Line[(int)TempLength].zl0 * Dlina);
                 sump1 = Line[(int)TempLength].zl1 * Dlina;
 
-                ItegocAZ2 = Uf - sump1;
-                FiOtv[i] = (Tochka_D_3_R_se.Fi - Z_.Fi - ItegocAZ2.Fi) * 180 / Math.PI;
+                Ucmz = Uf - sump1;
+                FiOtv[i] = (Ik.Fi - Z_.Fi - Ucmz.Fi) * 180 / Math.PI;
             }
 
             GetFi(ref FiOtv);
@@ -1639,9 +1639,9 @@ namespace OMP_Class
             uas[0] = AR.Ua;
             ubs[0] = AR.Ub;
             ucs[0] = AR.Uc;
-            ComplexClass.Complex bit = new ComplexClass.Complex(0);
-            ComplexClass.Complex bit1 = new ComplexClass.Complex(0);
-            ComplexClass.Complex bit2 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv0 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv1 = new ComplexClass.Complex(0);
+            ComplexClass.Complex iOtv2 = new ComplexClass.Complex(0);
             ComplexClass.Complex aa = new ComplexClass.Complex(-0.5, Math.Sqrt(3) / 2, true);
             for (int i = 0; i < Line.Length; i++)
             {
@@ -1686,18 +1686,18 @@ namespace OMP_Class
                         // A mutual-coupling section is a stretch of the main line.
                         goto case 0;
                     case 2:
-                        bit = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
-                        bit1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
-                        bit2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
-                        if (bit1.Amp > 0.5 * ia1[i].Amp)
+                        iOtv0 = ua0[i] / (Line[i].zng0 + Line[i].zl0 * Line[i].Dlina);
+                        iOtv1 = ua1[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        iOtv2 = ua2[i] / (Line[i].zng1 + Line[i].zl1 * Line[i].Dlina);
+                        if (iOtv1.Amp > 0.5 * ia1[i].Amp)
                         {
-                            bit = new ComplexClass.Complex(0);
-                            bit1 = new ComplexClass.Complex(0);
-                            bit2 = new ComplexClass.Complex(0);
+                            iOtv0 = new ComplexClass.Complex(0);
+                            iOtv1 = new ComplexClass.Complex(0);
+                            iOtv2 = new ComplexClass.Complex(0);
                         }
-                        ia0[i + 1] = ia0[i] - bit;
-                        ia1[i + 1] = ia1[i] - bit1;
-                        ia2[i + 1] = ia2[i] - bit2;
+                        ia0[i + 1] = ia0[i] - iOtv0;
+                        ia1[i + 1] = ia1[i] - iOtv1;
+                        ia2[i + 1] = ia2[i] - iOtv2;
                         ua0[i + 1] = ua0[i];
                         ua1[i + 1] = ua1[i];
                         ua2[i + 1] = ua2[i];
