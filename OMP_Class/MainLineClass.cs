@@ -90,12 +90,10 @@ namespace OMP_Class
 			double r;
 			double x;
 			String str = "";
-			str = temp.MainLineDataTable.Rows[0]["LineName"].ToString();
-			LineName = str;
+			LineName = temp.MainLineDataTable.Rows[0]["LineName"].ToString();
 			// Unom is filled from the left substation's rated voltage; there is no separate column
 			// for the line voltage, and SaveXML writes Unom back to PSLeft_Unom.
-			r = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["PSLeft_Unom"].ToString());
-			Unom = r;
+			Unom = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["PSLeft_Unom"].ToString());
 
 			str = temp.MainLineDataTable.Rows[0]["LineRegim"].ToString();
 			// An empty mode is replaced with the same text the parameterless constructor uses.
@@ -105,20 +103,15 @@ namespace OMP_Class
 			}
 			LineRegim = str;
 
-			r = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Inom"].ToString());
-			Inom = r;
-			r = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["PSLeft_Unom"].ToString());
-			Unom = r;
-			r = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Pnom"].ToString());
-			Pnom = r;
-			r = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Qnom"].ToString());
-			Qnom = r;
+			Inom = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Inom"].ToString());
+			Unom = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["PSLeft_Unom"].ToString());
+			Pnom = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Pnom"].ToString());
+			Qnom = Convert.ToDouble(temp.MainLineDataTable.Rows[0]["Qnom"].ToString());
 
 			// Версия файла
             try
             {
-                str = temp.MainLineDataTable.Rows[0]["FileVersion"].ToString();
-                FileVersion = str;
+                FileVersion = temp.MainLineDataTable.Rows[0]["FileVersion"].ToString();
             }
             catch (Exception e)
             {
@@ -191,21 +184,14 @@ namespace OMP_Class
 			}
 
 			// Порядок сигналов в файле осциллограмм
-			int inum;
 			// Signal positions are read with Convert.ToInt16, so a value above 32767 throws here
 			// even though the fields are int.
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ua"].ToString());
-			Ua = inum;
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ub"].ToString());
-			Ub = inum;
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Uc"].ToString());
-			Uc = inum;
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ia"].ToString());
-			Ia = inum;
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ib"].ToString());
-			Ib = inum;
-			inum = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ic"].ToString());
-			Ic = inum;
+			Ua = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ua"].ToString());
+			Ub = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ub"].ToString());
+			Uc = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Uc"].ToString());
+			Ia = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ia"].ToString());
+			Ib = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ib"].ToString());
+			Ic = Convert.ToInt16(temp.MainLineDataTable.Rows[0]["Ic"].ToString());
 
 			// Участки линии
 			for (int i = 0; i < temp.LineUchastokDataTable.Rows.Count; i++)
