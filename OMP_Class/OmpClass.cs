@@ -197,21 +197,15 @@ namespace OMP_Class
         /// </summary>
         public ComplexClass.Complex GetZ_sist0()
         {
-            ComplexClass.Complex Rezult = new ComplexClass.Complex(0, 0, false);
-            Rezult = AR.U0 / AR.I0 / -1;
-            return Rezult;
+            return AR.U0 / AR.I0 / -1;
         }
         public ComplexClass.Complex GetZ_sist1()
         {
-            ComplexClass.Complex Rezult = new ComplexClass.Complex(0, 0, false);
-            Rezult = AR.U1 / AR.I1 / -1;
-            return Rezult;
+            return AR.U1 / AR.I1 / -1;
         }
         public ComplexClass.Complex GetZ_sist2()
         {
-            ComplexClass.Complex Rezult = new ComplexClass.Complex(0, 0, false);
-            Rezult = AR.U2 / AR.I2 / -1;
-            return Rezult;
+            return AR.U2 / AR.I2 / -1;
         }
         /// <summary>
         /// Returns 0 as the distance. The real outcome is in RezArray, where every entry is -1.
@@ -290,7 +284,6 @@ namespace OMP_Class
 
 
                 Uf = AR.Ua / (AR.Ia + a1 * AR.I0);
-                Uf = Uf * 1;
                 // The share of zero-sequence current coming from the near side is the far-side
                 // impedance over the total loop impedance. This phase rotation corrects the fault
                 // current angle.
@@ -458,7 +451,6 @@ namespace OMP_Class
                 a1 = (sumz1 - sump1) / sump1;
 
                 Uf = AR.Ua / (AR.Ia + a1 * AR.I0);
-                Uf = Uf * 1;
 
                 // Here the near-side zero-sequence impedance comes from the record, not from
                 // SysLeft, so the current split follows what was actually measured.
@@ -820,7 +812,6 @@ namespace OMP_Class
                     this.LineLength += Line[i].Dlina;
             }
 
-            double Temp22 = 0;
             // The sweep never writes the last index, predel - 1, so it stays 0 and Math.Sign gives 0
             // there. When no earlier crossing exists, the scan stops there. Then the crossing is pushed
             // past the end using the falling trend, or the location is reported as -1.
@@ -864,7 +855,6 @@ namespace OMP_Class
             ComplexClass.Complex FiLz = new ComplexClass.Complex(1.0, -AR.I0.Fi, false);
             ComplexClass.Complex Zk = AR.Ua * FiLz / (AR.Ia * FiLz + a1 * AR.I0 * FiLz);
             ComplexClass.Complex Uf = AR.Ua / (AR.Ia + a1 * AR.I0);
-            Uf = Uf * 1;
             ComplexClass.Complex Ik = AR.I0 / (AR.Ia + a1 * AR.I0);
             ComplexClass.Complex Z_ = new ComplexClass.Complex(0, 0, true);
             // First estimate: the intersection of the line-impedance direction with the
@@ -1282,7 +1272,6 @@ namespace OMP_Class
             double Lstart = 0;
             double Lend = 0;
             double LendOtv = 0;
-            bool NaOtv = false;
             // Running main-line impedances beyond the current row. Main rows subtract their own
             // share as the loop moves along.
             ComplexClass.Complex zlpOst = new ComplexClass.Complex(0);
@@ -1320,7 +1309,6 @@ namespace OMP_Class
                         // last main segment before the tap.
                         if (LSum * Dl < LendOtv && LSum * Dl > Lstart && Line[i].Dlina > 0.01)
                         {
-                            NaOtv = true;
                             zOtv += Line[i].zl1 * Line[i].Dlina;
                             // The tap is sampled at the same step Dl as the main line, so it gets
                             // floor(length / Dl) samples. For example, a 2.5 km tap with Dl = 0.05
@@ -1578,8 +1566,7 @@ namespace OMP_Class
         /// </summary>
         public ComplexClass.Complex Get_dL_K2_v2()
         {
-            ComplexClass.Complex Temp = new ComplexClass.Complex(0, 0, false);
-            return Temp;
+            return new ComplexClass.Complex(0, 0, false);
         }
         
         public double Get_dL_K3_v1_with_otv(out System.Collections.ArrayList RezArray)

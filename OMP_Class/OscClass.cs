@@ -240,12 +240,6 @@ namespace OMP_Class
         /// <param name="timeAR">начало отсчета в осциллограмме - используется в случае загрузки осциллограммы АПВ</param>
 		public void Calcul(bool LineInvert,bool LineIzolir, int timeAR)
 		{
-			int fzInv=1;
-			if(LineInvert==true)
-			{
-				fzInv=-1;
-			}
-
 			CalculClass calc=new CalculClass();
 			// Each window is one period long, so windows step forward by pNum samples.
 			int cTime=1; //число периодов для расчета в точке
@@ -992,8 +986,8 @@ namespace OMP_Class
 			Complex Ic1=new Complex(HarmData[index][Config.Pris.Ic-1],FazaData[index][Config.Pris.Ic-1],false);
 
 			RegimClass Reg=new RegimClass();
-			// The phasors are rotated so the faulted phase comes first. Phase 0, phase -1 and any
-			// other value keep the A, B, C order.
+			// The phasors are rotated so the faulted phase comes first. Phase 0 and phase -1 keep the
+			// A, B, C order; any other value gives the empty regime made here.
 			if(this.KZ_Phaze[index]==0 || this.KZ_Phaze[index]==-1)
 			{
 				Reg=new RegimClass(Ua1,Ub1,Uc1,Ia1,Ib1,Ic1);

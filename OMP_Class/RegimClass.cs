@@ -123,13 +123,11 @@ namespace OMP_Class
         // метод вычисления прямой фазы
         private Complex Get_U1(Complex ua, Complex ub, Complex uc)
         {
-            Complex tmp = new Complex(0, 0, true);
             // This is the operator a: modulus 1 at an angle of 2π/3.
             Complex y1 = new Complex(1, 2 * System.Math.PI / 3, false);
             // Positive sequence: (Ua + a·Ub + a²·Uc)/3. The balanced set 1∠0, 1∠-120°, 1∠120°
             // gives 1∠0.
-            tmp = (ua + y1 * ub + y1 * y1 * uc) / 3;
-            return tmp;
+            return (ua + y1 * ub + y1 * y1 * uc) / 3;
         }
         // метод вычисления трефазной системы векторов U2
         private double Get_U2(double ua, double ub, double uc, double fi_ua, double fi_ub, double fi_uc)
@@ -177,12 +175,10 @@ namespace OMP_Class
         // метод вычисления обратной фазы
         private Complex Get_U2(Complex ua, Complex ub, Complex uc)
         {
-            Complex tmp = new Complex(0, 0, true);
             Complex y1 = new Complex(1, 2 * System.Math.PI / 3, false);
             // Negative sequence: (Ua + a·Uc + a²·Ub)/3. The order of b and c is the only
             // difference from Get_U1.
-            tmp = (ua + y1 * uc + y1 * y1 * ub) / 3;
-            return tmp;
+            return (ua + y1 * uc + y1 * y1 * ub) / 3;
         }
 
         // метод вычисления трефазной системы векторов U0
@@ -223,11 +219,8 @@ namespace OMP_Class
         // метод вычисления трефазной системы векторов U0
         private Complex Get_U0(Complex ua, Complex ub, Complex uc)
         {
-            Complex tmp = new Complex(0, 0, true);
-            Complex y1 = new Complex(1, 2 * System.Math.PI / 3, false);
-            // Zero sequence is the mean of the three phasors; a is not used here.
-            tmp = (ua + ub + uc) / 3;
-            return tmp;
+            // Zero sequence is the mean of the three phasors.
+            return (ua + ub + uc) / 3;
         }
 
 
