@@ -579,12 +579,12 @@ namespace OMP_Class
             // The search starts at index 2, so trial 0 is never picked and trial 1 is the
             // comparison baseline. If nothing beats trial 1, max stays 1.
             int max = 1;
-            double min = fx[1, 1];
+            double maxPower = fx[1, 1];
             for (int i = 2; i < 10; i++)
             {
-                if (fx[i, 1] > min)
+                if (fx[i, 1] > maxPower)
                 {
-                    min = fx[i, 1];
+                    maxPower = fx[i, 1];
                     max = i;
                 }
             }
@@ -608,12 +608,12 @@ namespace OMP_Class
             //Определяем самый близкий ряд Фурье
             max = 0;
             // The position held in fx[i,0] is taken as the new max.
-            min = fx[0, 1];
+            maxPower = fx[0, 1];
             for (int i = 1; i < 20; i++)
             {
-                if (fx[i, 1] > min)
+                if (fx[i, 1] > maxPower)
                 {
-                    min = fx[i, 1];
+                    maxPower = fx[i, 1];
                     max = (int)fx[i, 0];
                 }
             }
