@@ -406,11 +406,11 @@ namespace OMP_Class
 				this.Q0[i]=this.U0[i]*this.I0[i]*Math.Sin(this.fU0[i]-this.fI0[i]);
 
 				//Вид повреждения
-				bool ubi;
-				this.KZ_Type[i]=calc.Get_KZ_Type(this.I1[i],this.I2[i],this.I0[i],this.Ia[i],this.Ib[i],this.Ic[i],this.Inom,LineIzolir,this.Ua[i],this.Ub[i],this.Uc[i],this.Unom,this.U0[i],out ubi);
+				bool u_calc;
+				this.KZ_Type[i]=calc.Get_KZ_Type(this.I1[i],this.I2[i],this.I0[i],this.Ia[i],this.Ib[i],this.Ic[i],this.Inom,LineIzolir,this.Ua[i],this.Ub[i],this.Uc[i],this.Unom,this.U0[i],out u_calc);
 				
 				//Фазы повреждения
-				this.KZ_Phaze[i]=calc.GetPhazeKZ(ref this.KZ_Type[i],Math.Abs(HarmData[i][Config.Pris.Ia-1]),Math.Abs(HarmData[i][Config.Pris.Ib-1]),Math.Abs(HarmData[i][Config.Pris.Ic-1]),LineIzolir,this.Ua[i],this.Ub[i],this.Uc[i],this.Unom,this.U0[i],ubi);
+				this.KZ_Phaze[i]=calc.GetPhazeKZ(ref this.KZ_Type[i],Math.Abs(HarmData[i][Config.Pris.Ia-1]),Math.Abs(HarmData[i][Config.Pris.Ib-1]),Math.Abs(HarmData[i][Config.Pris.Ic-1]),LineIzolir,this.Ua[i],this.Ub[i],this.Uc[i],this.Unom,this.U0[i],u_calc);
 			}
 		} //Calcul
 
