@@ -812,9 +812,9 @@ namespace OMP_Class
                     this.LineLength += Line[i].Dlina;
             }
 
-            // The sweep never writes the last index, predel - 1, so it stays 0 and Math.Sign gives 0
-            // there. When no earlier crossing exists, the scan stops there. Then the crossing is pushed
-            // past the end using the falling trend, or the location is reported as -1.
+            // The sweep never writes the last index, predel - 1, so it stays 0 and Math.Sign gives
+            // 0 there. When no earlier crossing exists, the scan stops there. Then the crossing is
+            // pushed past the end using the falling trend, or the location is reported as -1.
             if (LSum == predel - 1)
             {
                 int Fi01 = GetFi0(FiOtv);
